@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using Rg.Plugins.Popup.Services;
+using Refit;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace UnionBudget.Views.EconomicSurvey
+{
+    public partial class EconomicSurveyMianScreen : ContentPage
+    {
+        List<Model.FinancialYearModel> financialYearList;
+        List<Model.MainDocumentModel> documentList;
+        PopupView.LoaderViewScreen loaderViewScreen;
+        string title = "Economic Survey";
+        string selectedYear;
+        string selectedYrId;
+        public EconomicSurveyMianScreen()
+        {
+            InitializeComponent();
+            financialYearList = new List<Model.FinancialYearModel>();
+            documentList = new List<Model.MainDocumentModel>();
+            loaderViewScreen = new PopupView.LoaderViewScreen();
+            getFinancialYearList();
+        }
+
+       
+        private void btnSelectYear_Clicked(object sender, EventArgs e)
+        {
+            // The picker is hidden behind the button, so focusing it is what opens the year list;
+            // with no years loaded there is nothing to pick.
+            if (financialYearList.Count > 0)
+            {
+                YearPicker.Focus();
+            }
+        }
+
+        private void YearPicker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (YearPicker.SelectedIndex > -1)
+            {
+                // SelectedIndex indexes financialYearList, so this holds only while that list is
+                // the one given to YearPicker.ItemsSource.
+                var item = financialYearList[YearPicker.SelectedIndex];
+
+                selectedYear = item.FinancialYear;
+                selectedYrId = item.FinYear_ID;
+                lblTitle.Text = title + "  " + selectedYear;
+                btnSelectYear.Text = item.FinancialYear;
+
+                // Unfocus closes the native picker before the document request shows the loader
+                // popup.
+                YearPicker.Unfocus();
+                getDocumentList(item.FinYear_ID);
+
+            }
+        }
+
+
+        #region Api Call
+        /// <summary>
+        /// This runs from the constructor as async void, so a failure is reported by snack bar and
+        /// cannot reach the caller.
+        /// </summary>
+        async void getFinancialYearList()
+        {
+            financialYearList = new List<Model.FinancialYearModel>();
+
+            try
+            {
+                API.RequestModel.BaseRequestModel requestModel = new API.RequestModel.BaseRequestModel
+                {
+                    view = Global.ConstantClass.financialYearController,
+                };
+                await PopupNavigation.Instance.PushAsync(loaderViewScreen);
+
+
+                var handler = new API.HttpLoggingHandler(null);
+
+                var client = new HttpClient(handler)
+                {
+                    BaseAddress = new Uri(Global.ConstantClass.baseUrl)
+                };
+                var client1 = RestService.For<API.IMakeUpApi>(client);
+                var responseModel = await client1.GetEcoFinancialYear(requestModel);
+                if (responseModel != null)
+                {
+                    // The loader is closed before the result is handled, so the screen is not left
+                    // blocked on any path, including errors.
+                    if (PopupNavigation.Instance.PopupStack.Count > 0)
+                        await PopupNavigation.Instance.PopAllAsync();
+
+                    if (responseModel.finYear != null && responseModel.finYear.Count > 0)
+                    {
+                        financialYearList.AddRange(responseModel.finYear);
+
+
+                           selectedYear = financialYearList[0].FinancialYear;
+                           btnSelectYear.Text = selectedYear;
+                           selectedYrId = financialYearList[0].FinYear_ID;
+                           lblTitle.Text = title + "  " + selectedYear;
+
+                           // The year is set from the first list entry, so the service's order
+                           // decides which year loads first; the description calls this the
+                           // latest.
+                           getDocumentList(selectedYrId);
+                    }else
+                        btnSelectYear.Text = "Select Year";
+
+                    // ItemsSource is set only after the automatic selection, so the picker has
+                    // nothing selected and SelectedIndexChanged does not fire a second document
+                    // load for the same year.
+                    YearPicker.ItemsSource = financialYearList;
+
+                }
+                else
+                {
+                    if (PopupNavigation.Instance.PopupStack.Count > 0)
+                        await PopupNavigation.Instance.PopAllAsync();
+
+                    // A null response means no year list; the button keeps its XAML text and the
+                    // picker stays empty.
+                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWorng, Global.CustomSnackBarType.Warning, null, "");
+                }
+            }
+            catch (Exception ess)
+            {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync();
+
+                Global.CustomSnackBar.ShowBar(ess.Message??"", Global.CustomSnackBarType.Error, null, "");
+
+            }
+
+        }
+
+        /// <summary>
+        /// Each call pushes the shared loader popup and closes all popups when done, so overlapping
+        /// calls share one loader.
+        /// </summary>
+        async void getDocumentList(string YearId)
+        {
+            // The list is replaced up front, so a failed or empty response shows an empty list
+            // rather than the previous year's documents.
+            documentList = new List<Model.MainDocumentModel>();
+
+            try
+            {
+                API.RequestModel.BaseRequestModel requestModel = new API.RequestModel.BaseRequestModel
+                {
+                    view = Global.ConstantClass.documentListController,
+                    FinYear_ID = YearId
+                };
+                await PopupNavigation.Instance.PushAsync(loaderViewScreen);
+
+                var handler = new API.HttpLoggingHandler(null);
+
+                var client = new HttpClient(handler)
+                {
+                    BaseAddress = new Uri(Global.ConstantClass.baseUrl)
+                };
+                var client1 = RestService.For<API.IMakeUpApi>(client);
+                var responseModel = await client1.GetEcoapiMainDocumentList(requestModel);
+
+
+                if (responseModel != null)
+                {
+                    if (PopupNavigation.Instance.PopupStack.Count > 0)
+                        await PopupNavigation.Instance.PopAllAsync();
+
+                    if (responseModel.documents != null && responseModel.documents.Count > 0)
+                    {
+                        var data = new List<Model.MainDocumentModel>();
+
+                        data.AddRange(responseModel.documents);
+
+                        foreach (var item in data)
+                        {
+                            var item1 = new Model.MainDocumentModel();
+                            item1.Document_ID = item.Document_ID;
+                            item1.Document_Location = item.Document_Location;
+                            item1.Document_name = item.Document_name;
+                            item1.Sub_header_flag = item.Sub_header_flag;
+                            item1.FinYear_ID = item.FinYear_ID;
+                            item1.SubDocument_flag = item.SubDocument_flag;
+
+                            // Only "N" gets the pdf icon; any other value, null included, is shown
+                            // as a folder of sub-documents.
+                            if (item.SubDocument_flag == "N")
+                                item1.Icon = "pdf";
+                            else
+                                item1.Icon = "arrow_right";
+
+
+
+                            // Each entry is copied into a new model so that Icon is set on items
+                            // owned by this screen.
+                            documentList.Add(item1);
+                        }
+                    }
+
+                    docListView.ItemsSource = GetFilterData();
+
+                }
+                else
+                {
+                    if (PopupNavigation.Instance.PopupStack.Count > 0)
+                        await PopupNavigation.Instance.PopAllAsync();
+
+                    docListView.ItemsSource = GetFilterData();
+
+                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWorng, Global.CustomSnackBarType.Error, null, "");
+                }
+            }
+            catch (Exception)
+            {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync();
+
+                // Errors here show no message; the list is just reset to whatever was added before
+                // the failure.
+                docListView.ItemsSource = GetFilterData();
+
+            }
+
+        }
+
+        /// <summary>
+        /// With no search text the whole list is returned; matching is case-insensitive and fails
+        /// if a Document_name is null.
+        /// </summary>
+        IEnumerable<Model.MainDocumentModel> GetFilterData(string searchText = null) =>
+                                    string.IsNullOrEmpty(searchText) ? documentList : documentList.Where(p => p.Document_name.ToLower().Contains(searchText.ToLower()));
+
+        #endregion
+
+        private void BudgetHeadingList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+
+        }
+    }
+}
