@@ -1,9 +1,3 @@
-using UnionBudget.Services;
-using UnionBudget.Utilities;
-using UnionBudget.ViewModels.AppViewModels;
-using UnionBudget.ViewModels.BaseViewModels;
-using UnionBudget.Views.BaseXaml;
-
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

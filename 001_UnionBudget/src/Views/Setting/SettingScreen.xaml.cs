@@ -24,7 +24,11 @@ namespace UnionBudget.Views.Setting {
             }
         }
 
-        private async void RbEnglish_Clicked(object sender, EventArgs e) {
+        private async void RbEnglish_CheckedChanged(object sender, CheckedChangedEventArgs e) {
+            // Only a change to this language acts, so the sync in OnAppearing rebuilds nothing.
+            if (!e.Value || Global.ConstantClass.CurrentLanguage == "E") {
+                return;
+            }
             DependencyService.Get<ILocalize>().SetLocale();
             // English uses an empty culture code and Hindi uses "hi". The stored flags are "E" and
             // "H".
@@ -40,7 +44,10 @@ namespace UnionBudget.Views.Setting {
             Application.Current.MainPage = new MainMasterDetailsPage();
         }
 
-        private async void RbHindi_Clicked(object sender, EventArgs e) {
+        private async void RbHindi_CheckedChanged(object sender, CheckedChangedEventArgs e) {
+            if (!e.Value || Global.ConstantClass.CurrentLanguage == "H") {
+                return;
+            }
             DependencyService.Get<ILocalize>().ChangeLocale("hi");
             App.CultureCode = "hi";
 

@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace UnionBudget.Views.UnionBudget
 {
-    [XamlFilePath("Views/UnionBudget/UnionBudgetDetailsScreen.xaml")]
     public partial class UnionBudgetDetailsScreen : ContentPage
     {
         LoaderViewScreen loaderViewScreen;

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace UnionBudget
+{
+    public class CustomLabel : Label
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace UnionBudget
+{
+    /// <summary>
+    /// A web view that shows the file named by Uri.
+    /// </summary>
+    public class CustomWebView : WebView
+    {
+        public string Uri { get; set; }
+    }
+}
