@@ -236,9 +236,32 @@ namespace UnionBudget.Views.EconomicSurvey
 
         #endregion
 
-        private void BudgetHeadingList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        /// <summary>
+        /// Rows flagged "N" open their PDF, as on the budget screens; the survey API has no call
+        /// for sections, so other rows open nothing.
+        /// </summary>
+        private async void BudgetHeadingList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-
+            var item = e.SelectedItem as Model.MainDocumentModel;
+            if (item != null && item.SubDocument_flag == "N")
+            {
+                if (Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet)
+                {
+                    if (Device.RuntimePlatform == "Android")
+                    {
+                        DependencyService.Get<IDependencyPDF>().OpenPDF(Global.ConstantClass.baseUrl + item.Document_Location);
+                    }
+                    else
+                    {
+                        await Navigation.PushAsync(new Views.UnionBudget.WebviewScreen(item.Document_name, item.Document_Location, lblTitle.Text));
+                    }
+                }
+                else
+                {
+                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.NoInternetConnectionText, Global.CustomSnackBarType.Error, null, "");
+                }
+            }
+            ((ListView)sender).SelectedItem = null;
         }
     }
 }

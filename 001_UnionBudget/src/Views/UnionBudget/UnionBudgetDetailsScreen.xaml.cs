@@ -41,7 +41,7 @@ namespace UnionBudget.Views.UnionBudget
         {
             base.OnAppearing();
 
-            getDocumentList("7");
+            getDocumentList(docId);
         }
 
         /// <summary>

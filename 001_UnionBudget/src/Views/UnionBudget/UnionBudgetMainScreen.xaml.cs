@@ -281,6 +281,7 @@ namespace UnionBudget.Views.UnionBudget
                 selectedYrId = selectedObj.FinYear_ID;
                 btnSelectYear.Text = selectedObj.FinancialYear;
                 YearPicker.Unfocus();
+                getFullData(selectedYrId);
             }
         }
 
