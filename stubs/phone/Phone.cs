@@ -160,8 +160,8 @@ namespace UnionBudget.Phone
         }
 
         /// <summary>
-        /// Waits until the main thread and the network have been quiet for a moment, showing the
-        /// pages that became current on the way.
+        /// Waits until the main thread and the network have been quiet for a moment and no
+        /// loader is shown, showing the pages that became current on the way.
         /// </summary>
         private void Settle(TimeSpan timeout)
         {
@@ -173,9 +173,9 @@ namespace UnionBudget.Phone
                 {
                     continue;
                 }
-                var changed = false;
-                mainThread.Invoke(() => changed = ShowCurrentPages());
-                if (!changed)
+                var settled = false;
+                mainThread.Invoke(() => settled = !ShowCurrentPages() && PopupNavigation.Instance.PopupStack.Count == 0);
+                if (settled)
                 {
                     return;
                 }
