@@ -2,6 +2,7 @@
 // IDependencyPDF. It downloads the document and shows what it got on the console.
 using System;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnionBudget.Phone
@@ -9,22 +10,29 @@ namespace UnionBudget.Phone
     public class PdfViewer : IDependencyPDF
     {
         private readonly Action<string> log;
+        private int downloads;
 
         public PdfViewer(Action<string> log)
         {
             this.log = log;
         }
 
+        /// <summary>
+        /// True while a download is under way.
+        /// </summary>
+        public bool Busy => Volatile.Read(ref downloads) > 0;
+
         public void OpenPDF(string url)
         {
-            _ = Download("pdf viewer", url, log);
+            _ = Download("pdf viewer", url);
         }
 
         /// <summary>
         /// Fetches url and logs its content type and size, or the error; true when it was found.
         /// </summary>
-        public static async Task<bool> Download(string viewer, string url, Action<string> log)
+        public async Task<bool> Download(string viewer, string url)
         {
+            Interlocked.Increment(ref downloads);
             try
             {
                 using var client = new HttpClient();
@@ -39,6 +47,10 @@ namespace UnionBudget.Phone
             {
                 log($"{viewer}: {url} ({ex.Message})");
                 return false;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref downloads);
             }
         }
     }

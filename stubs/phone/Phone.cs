@@ -4,7 +4,6 @@
 // the taps a person would make. Not a renderer: the screen is printed as text.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Rg.Plugins.Popup.Services;
@@ -19,11 +18,10 @@ namespace UnionBudget.Phone
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(150);
 
         private readonly MainThread mainThread;
-        private readonly ActivityListener httpListener;
+        private readonly PdfViewer pdfViewer;
         private readonly List<string> messages = new List<string>();
         private readonly HashSet<Page> shown = new HashSet<Page>();
         private readonly HashSet<VisualElement> watched = new HashSet<VisualElement>();
-        private int httpRequests;
         private Picker openPicker;
         private string lastScreen;
 
@@ -34,15 +32,7 @@ namespace UnionBudget.Phone
         public Phone(string runtimePlatform, string baseUrl, string propertiesFile)
         {
             mainThread = new MainThread(Log);
-            // Requests in flight keep the phone from calling the screen settled.
-            httpListener = new ActivityListener
-            {
-                ShouldListenTo = source => source.Name == "System.Net.Http",
-                Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
-                ActivityStarted = _ => Interlocked.Increment(ref httpRequests),
-                ActivityStopped = _ => Interlocked.Decrement(ref httpRequests)
-            };
-            ActivitySource.AddActivityListener(httpListener);
+            pdfViewer = new PdfViewer(Log);
 
             mainThread.Invoke(() =>
             {
@@ -50,7 +40,7 @@ namespace UnionBudget.Phone
                 Device.Info = new PhoneDeviceInfo();
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 DependencyService.RegisterSingleton<IDeserializer>(new PropertiesFile(propertiesFile));
-                DependencyService.RegisterSingleton<IDependencyPDF>(new PdfViewer(Log));
+                DependencyService.RegisterSingleton<IDependencyPDF>(pdfViewer);
                 MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, OnAlert);
                 if (baseUrl != null)
                 {
@@ -147,7 +137,6 @@ namespace UnionBudget.Phone
         public void Dispose()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-            httpListener.Dispose();
             mainThread.Stop();
         }
 
@@ -160,8 +149,9 @@ namespace UnionBudget.Phone
         }
 
         /// <summary>
-        /// Waits until the main thread and the network have been quiet for a moment and no
-        /// loader is shown, showing the pages that became current on the way.
+        /// Waits until the main thread has been quiet for a moment, with no download under way and
+        /// no loader shown (the app shows one while it waits for its server), showing the pages
+        /// that became current on the way.
         /// </summary>
         private void Settle(TimeSpan timeout)
         {
@@ -169,7 +159,7 @@ namespace UnionBudget.Phone
             while (DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(20);
-                if (mainThread.Busy || Volatile.Read(ref httpRequests) > 0 || DateTime.UtcNow - mainThread.LastActivity < Quiet)
+                if (mainThread.Busy || pdfViewer.Busy || DateTime.UtcNow - mainThread.LastActivity < Quiet)
                 {
                     continue;
                 }
@@ -223,7 +213,7 @@ namespace UnionBudget.Phone
         {
             IWebViewController controller = webView;
             controller.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, source.Url));
-            var found = await PdfViewer.Download("web view", source.Url, Log);
+            var found = await pdfViewer.Download("web view", source.Url);
             controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url,
                 found ? WebNavigationResult.Success : WebNavigationResult.Failure));
         }
