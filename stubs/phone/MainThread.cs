@@ -34,11 +34,6 @@ namespace UnionBudget.Phone
             Post(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            Invoke(() => d(state));
-        }
-
         public void Post(Action action)
         {
             Interlocked.Increment(ref pending);

@@ -47,12 +47,10 @@ namespace UnionBudget.Phone
                     ConstantClass.baseUrl = baseUrl;
                 }
                 PopupNavigation.Instance.PopAllAsync();
-                App = new App();
+                new App();
             });
             Settle(TimeSpan.FromSeconds(20));
         }
-
-        public App App { get; private set; }
 
         /// <summary>
         /// Runs one command as a person would on the phone, waits for the app to settle, and
@@ -108,9 +106,8 @@ namespace UnionBudget.Phone
         /// </summary>
         public string Output()
         {
-            string screen = null;
-            mainThread.Invoke(() => screen = ScreenText.Render(Application.Current.MainPage, openPicker));
-            var text = "";
+            var screen = Screen();
+            string text;
             lock (messages)
             {
                 text = string.Concat(messages.Select(m => m + Environment.NewLine));

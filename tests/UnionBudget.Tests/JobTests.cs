@@ -233,7 +233,7 @@ namespace UnionBudget.Tests
             session.Requests.Clear();
 
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
-                ((Xamarin.Forms.MasterDetailPage)session.Phone.App.MainPage).Detail.Navigation.PushAsync(new Views.UnionBudget.UnionBudgetDetailsScreen("22", "Expenditure Budget")));
+                ((Xamarin.Forms.MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail.Navigation.PushAsync(new Views.UnionBudget.UnionBudgetDetailsScreen("22", "Expenditure Budget")));
             var shown = session.Run("wait 0");
 
             Assert.Contains("== UnionBudgetDetailsScreen ==", shown);
