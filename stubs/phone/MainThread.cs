@@ -49,15 +49,10 @@ namespace UnionBudget.Phone
         }
 
         /// <summary>
-        /// Runs the action on the main thread and waits for it.
+        /// Runs the action on the main thread and waits for it; called from other threads only.
         /// </summary>
         public void Invoke(Action action)
         {
-            if (IsCurrent)
-            {
-                action();
-                return;
-            }
             using var done = new ManualResetEventSlim();
             Exception error = null;
             Post(() =>

@@ -38,9 +38,12 @@ namespace UnionBudget.Phone
             mainThread.Post(action);
         }
 
+        /// <summary>
+        /// No screen of the app animates, so the phone has no animation ticker.
+        /// </summary>
         public Ticker CreateTicker()
         {
-            return new PhoneTicker(mainThread);
+            throw new NotSupportedException("The phone stand-in does not animate.");
         }
 
         public Assembly[] GetAssemblies()
@@ -113,27 +116,6 @@ namespace UnionBudget.Phone
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
         {
             return new SizeRequest(new Size(0, 0));
-        }
-
-        private class PhoneTicker : Ticker
-        {
-            private readonly MainThread mainThread;
-            private Timer timer;
-
-            public PhoneTicker(MainThread mainThread)
-            {
-                this.mainThread = mainThread;
-            }
-
-            protected override void EnableTimer()
-            {
-                timer = new Timer(_ => mainThread.Post(() => SendSignals()), null, 0, 16);
-            }
-
-            protected override void DisableTimer()
-            {
-                timer?.Dispose();
-            }
         }
     }
 
