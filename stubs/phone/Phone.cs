@@ -1,9 +1,11 @@
 // Stand-in for the phone: does the host's part that Xamarin.Forms' Android platform and the
 // app's MainActivity do on a device. It loads App on one main thread, shows pages as they become
-// current (Appearing, Disappearing, alerts, pickers, web views, popups), and turns commands into
-// the taps a person would make. Not a renderer: the screen is printed as text.
+// current (Appearing, Disappearing, alerts, pickers, web views and their local files, popups),
+// and turns commands into the taps a person would make. Not a renderer: the screen is printed as
+// text.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Rg.Plugins.Popup.Services;
@@ -196,6 +198,12 @@ namespace UnionBudget.Phone
                     watched.Add(picker);
                     picker.FocusChangeRequested += OnFocusChangeRequested;
                 }
+                else if (element is CustomWebView customWebView && customWebView.Uri != null)
+                {
+                    watched.Add(customWebView);
+                    ShowLocalFile(customWebView.Uri);
+                    changed = true;
+                }
                 else if (element is WebView webView && webView.Source is UrlWebViewSource source)
                 {
                     watched.Add(webView);
@@ -213,6 +221,16 @@ namespace UnionBudget.Phone
             var found = await pdfViewer.Download("web view", source.Url);
             controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url,
                 found ? WebNavigationResult.Success : WebNavigationResult.Failure));
+        }
+
+        /// <summary>
+        /// Plays the renderer of a CustomWebView: shows the file that its Uri names on the phone's
+        /// own storage (a relative name against the working folder).
+        /// </summary>
+        private void ShowLocalFile(string fileName)
+        {
+            var file = new FileInfo(Path.GetFullPath(fileName));
+            Log(file.Exists ? $"web view: {fileName} ({file.Length} bytes)" : $"web view: {fileName} (not found)");
         }
 
         private void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)

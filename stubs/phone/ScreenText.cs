@@ -127,7 +127,7 @@ namespace UnionBudget.Phone
                     text.AppendLine($"image{name}:{Image(image.Source)}");
                     return;
                 case WebView webView:
-                    text.AppendLine($"web{name}: {(webView.Source as UrlWebViewSource)?.Url}");
+                    text.AppendLine($"web{name}: {(webView as CustomWebView)?.Uri ?? (webView.Source as UrlWebViewSource)?.Url}");
                     return;
                 case ListView listView:
                     text.AppendLine($"list{name}:");

@@ -239,5 +239,32 @@ namespace UnionBudget.Tests
             Assert.Contains("== UnionBudgetDetailsScreen ==", shown);
             Assert.Contains(session.Requests, r => r.Contains("view=subDocumentList") && r.Contains("Document_ID=22"));
         }
+
+        [Fact]
+        public void LocalPdfScreenShowsTheFileItIsGiven()
+        {
+            using var session = new Session();
+            session.Run("tap btnHome");
+            string Open(string fileName)
+            {
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                    ((Xamarin.Forms.MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail.Navigation.PushAsync(new Views.LocalPDFScreen(fileName)));
+                return session.Run("wait 0");
+            }
+            var file = "UnionBudget.Tests." + Guid.NewGuid() + ".pdf";
+            File.WriteAllBytes(file, new byte[618]);
+            try
+            {
+                var shown = Open(file);
+
+                Assert.Contains("web view: " + file + " (618 bytes)\n== LocalPDFScreen ==", shown);
+                Assert.Contains("web pdfWebView: " + file + "\n", shown);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Contains("web view: missing.pdf (not found)\n", Open("missing.pdf"));
+        }
     }
 }
