@@ -19,7 +19,7 @@ namespace UnionBudget.Views
             MasterPage.ListView.ItemSelected += ListView_ItemSelected;
         }
 
-        void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        async void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             DrawerMenuItemModel item = e.SelectedItem as DrawerMenuItemModel;
 
@@ -33,7 +33,7 @@ namespace UnionBudget.Views
 
             Detail = new NavigationPage(page);
 
-            Task.Delay(100);
+            await Task.Delay(100);
             IsPresented = false;
 
             // Clearing the selection raises ItemSelected again with null, which the null check
