@@ -39,11 +39,11 @@ namespace UnionBudget.Views.UnionBudget
                 stckTitle.Margin = new Thickness(-65, 0, 0, 0);
                 webView.On<Android>().EnableZoomControls(true);
                 webView.On<Android>().DisplayZoomControls(false);
-                // Android's WebView cannot render a PDF itself, so the document URL is appended
-                // unencoded to the online viewer's query string.
+                // Android's WebView cannot render a PDF itself, so the document URL is encoded and
+                // appended to the online viewer's query string.
                 webView.Source = new UrlWebViewSource
                 {
-                    Url =googleUrl + pdfUrl
+                    Url =googleUrl + Uri.EscapeDataString(pdfUrl)
                 };
             }
            
