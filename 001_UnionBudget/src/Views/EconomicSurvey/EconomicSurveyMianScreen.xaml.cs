@@ -79,7 +79,7 @@ namespace UnionBudget.Views.EconomicSurvey
 
                 var handler = new API.HttpLoggingHandler(null);
 
-                var client = new HttpClient(handler)
+                using var client = new HttpClient(handler)
                 {
                     BaseAddress = new Uri(Global.ConstantClass.baseUrl)
                 };
@@ -157,7 +157,7 @@ namespace UnionBudget.Views.EconomicSurvey
 
                 var handler = new API.HttpLoggingHandler(null);
 
-                var client = new HttpClient(handler)
+                using var client = new HttpClient(handler)
                 {
                     BaseAddress = new Uri(Global.ConstantClass.baseUrl)
                 };

@@ -59,7 +59,7 @@ namespace UnionBudget.Views.UnionBudget
                     Language = ConstantClass.CurrentLanguage
                 };
 
-                HttpClient client = new HttpClient(new HttpLoggingHandler(null));
+                using HttpClient client = new HttpClient(new HttpLoggingHandler(null));
                 client.BaseAddress = new Uri(ConstantClass.baseUrl);
 
                 var services = RestService.For<IMakeUpApi>(client);

@@ -74,7 +74,7 @@ namespace UnionBudget.Views.UnionBudget
                     view = ConstantClass.isAppLaunchController
                 };
                 await PopupNavigation.Instance.PushAsync(loaderViewScreen);
-                HttpClient client = new HttpClient(new HttpLoggingHandler())
+                using HttpClient client = new HttpClient(new HttpLoggingHandler())
                 {
                     BaseAddress = new Uri(ConstantClass.baseUrl)
                 };
@@ -139,7 +139,7 @@ namespace UnionBudget.Views.UnionBudget
                     view = ConstantClass.financialYearController
                 };
                 await PopupNavigation.Instance.PushAsync(loaderViewScreen);
-                HttpClient client = new HttpClient(new HttpLoggingHandler())
+                using HttpClient client = new HttpClient(new HttpLoggingHandler())
                 {
                     BaseAddress = new Uri(ConstantClass.baseUrl)
                 };
@@ -202,7 +202,7 @@ namespace UnionBudget.Views.UnionBudget
                     FinYear_ID = YearId,
                 };
                 await PopupNavigation.Instance.PushAsync(loaderViewScreen);
-                HttpClient client = new HttpClient(new HttpLoggingHandler())
+                using HttpClient client = new HttpClient(new HttpLoggingHandler())
                 {
                     BaseAddress = new Uri(ConstantClass.baseUrl)
                 };
