@@ -214,14 +214,15 @@ namespace UnionBudget.Views.EconomicSurvey
                     Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWorng, Global.CustomSnackBarType.Error, null, "");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 if (PopupNavigation.Instance.PopupStack.Count > 0)
                     await PopupNavigation.Instance.PopAllAsync();
 
-                // Errors here show no message; the list is just reset to whatever was added before
-                // the failure.
+                // The list is reset to whatever was added before the failure, and the error is
+                // shown as on the year list.
                 docListView.ItemsSource = GetFilterData();
+                Global.CustomSnackBar.ShowBar(ex.Message ?? "", Global.CustomSnackBarType.Error, null, "");
 
             }
 

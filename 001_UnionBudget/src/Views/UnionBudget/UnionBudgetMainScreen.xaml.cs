@@ -238,7 +238,7 @@ namespace UnionBudget.Views.UnionBudget
                     CustomSnackBar.ShowBar(ConstantClass.SomethingWentWorng, CustomSnackBarType.Error, null, "");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 if (PopupNavigation.Instance.PopupStack.Count > 0)
                 {
@@ -246,6 +246,7 @@ namespace UnionBudget.Views.UnionBudget
                 }
                 lblNoData.IsVisible = true;
                 budgetHeadingCollectionView.ItemsSource = GetFilterData();
+                CustomSnackBar.ShowBar(ex.Message ?? "", CustomSnackBarType.Error, null, "");
             }
         }
 
