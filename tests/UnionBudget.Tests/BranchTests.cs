@@ -37,6 +37,8 @@ namespace UnionBudget.Tests
             session.Run("tap btnHome");
             session.StopServer();
             Assert.Contains("alert Error: Connection refused", session.Run("tap refresh"));
+            var otherYear = session.Run("tap btnSelectYear", "pick YearPicker 1");
+            Assert.EndsWith("list budgetHeadingCollectionView:\nimage lblNoData: [no_record_found]\n", otherYear);
         }
 
         [Fact]

@@ -99,6 +99,7 @@ namespace UnionBudget.Tests
             Assert.Contains(session.Requests, r => r.Contains("view=isAppLaunch"));
             Assert.Contains(session.Requests, r => r.Contains("view=allData") && r.Contains("FinYear_ID=3"));
             Assert.Contains("Budget at a Glance", screen);
+            Assert.Contains("Budget Speech 2020-2021", session.Run("tap btnSelectYear", "pick YearPicker 1"));
         }
 
         [Fact]

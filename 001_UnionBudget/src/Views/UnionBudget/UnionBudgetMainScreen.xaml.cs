@@ -130,8 +130,10 @@ namespace UnionBudget.Views.UnionBudget
         async void getFinancialYearList()
         {
             // The list is cleared before the request. On a failed or empty response, the picker is
-            // left with no years and btnSelectYear_Clicked does nothing.
+            // left with no years and btnSelectYear_Clicked does nothing. The picker's choice is
+            // cleared too, so that after a refresh picking any year raises SelectedIndexChanged.
             financialYearList.Clear();
+            YearPicker.SelectedIndex = -1;
             try
             {
                 BaseRequestModel baseRequestModel = new BaseRequestModel
@@ -192,8 +194,10 @@ namespace UnionBudget.Views.UnionBudget
         async void getFullData(string YearId)
         {
             // The no-data image is hidden before the request. It is shown again only on a null
-            // Data, a null response, or an exception.
+            // Data, a null response, or an exception. The documents of the year shown before are
+            // dropped, so a failed request shows none of them under the new year.
             lblNoData.IsVisible = false;
+            budgetList.Clear();
             try
             {
                 BaseRequestModel baseRequestModel = new BaseRequestModel
