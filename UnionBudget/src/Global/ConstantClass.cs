@@ -19,7 +19,7 @@ namespace UnionBudget.Global
         public static string CurrentLanguage = "E";
 
         public const string NoInternetConnectionText = "No internet connection. Please check your connection and try again.";
-        public const string SomethingWentWorng = "Something went wrong. Please try again later.";
+        public const string SomethingWentWrong = "Something went wrong. Please try again later.";
         public const string Ok = "OK";
 
         public const string AboutUsEnglish = "The Union Budget app brings the budget documents and the economic survey of each financial year to your phone. Choose a year, open a document or one of its sections as a PDF, search them by name, and read them in English or Hindi.";

@@ -83,8 +83,8 @@ namespace UnionBudget.Views.EconomicSurvey
                 {
                     BaseAddress = new Uri(Global.ConstantClass.baseUrl)
                 };
-                var client1 = RestService.For<API.IMakeUpApi>(client);
-                var responseModel = await client1.GetEcoFinancialYear(requestModel);
+                var service = RestService.For<API.IMakeUpApi>(client);
+                var responseModel = await service.GetEcoFinancialYear(requestModel);
                 if (responseModel != null)
                 {
                     // The loader is closed before the result is handled, so the screen is not left
@@ -122,15 +122,15 @@ namespace UnionBudget.Views.EconomicSurvey
 
                     // A null response means no year list; the button keeps its XAML text and the
                     // picker stays empty.
-                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWorng, Global.CustomSnackBarType.Warning, null, "");
+                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWrong, Global.CustomSnackBarType.Warning, null, "");
                 }
             }
-            catch (Exception ess)
+            catch (Exception ex)
             {
                 if (PopupNavigation.Instance.PopupStack.Count > 0)
                     await PopupNavigation.Instance.PopAllAsync();
 
-                Global.CustomSnackBar.ShowBar(ess.Message??"", Global.CustomSnackBarType.Error, null, "");
+                Global.CustomSnackBar.ShowBar(ex.Message??"", Global.CustomSnackBarType.Error, null, "");
 
             }
 
@@ -161,8 +161,8 @@ namespace UnionBudget.Views.EconomicSurvey
                 {
                     BaseAddress = new Uri(Global.ConstantClass.baseUrl)
                 };
-                var client1 = RestService.For<API.IMakeUpApi>(client);
-                var responseModel = await client1.GetEcoapiMainDocumentList(requestModel);
+                var service = RestService.For<API.IMakeUpApi>(client);
+                var responseModel = await service.GetEcoapiMainDocumentList(requestModel);
 
 
                 if (responseModel != null)
@@ -178,26 +178,26 @@ namespace UnionBudget.Views.EconomicSurvey
 
                         foreach (var item in data)
                         {
-                            var item1 = new Model.MainDocumentModel();
-                            item1.Document_ID = item.Document_ID;
-                            item1.Document_Location = item.Document_Location;
-                            item1.Document_name = item.Document_name;
-                            item1.Sub_header_flag = item.Sub_header_flag;
-                            item1.FinYear_ID = item.FinYear_ID;
-                            item1.SubDocument_flag = item.SubDocument_flag;
+                            var newDocument = new Model.MainDocumentModel();
+                            newDocument.Document_ID = item.Document_ID;
+                            newDocument.Document_Location = item.Document_Location;
+                            newDocument.Document_name = item.Document_name;
+                            newDocument.Sub_header_flag = item.Sub_header_flag;
+                            newDocument.FinYear_ID = item.FinYear_ID;
+                            newDocument.SubDocument_flag = item.SubDocument_flag;
 
                             // Only "N" gets the pdf icon; any other value, null included, is shown
                             // as a folder of sub-documents.
                             if (item.SubDocument_flag == "N")
-                                item1.Icon = "pdf";
+                                newDocument.Icon = "pdf";
                             else
-                                item1.Icon = "arrow_right";
+                                newDocument.Icon = "arrow_right";
 
 
 
                             // Each entry is copied into a new model so that Icon is set on items
                             // owned by this screen.
-                            documentList.Add(item1);
+                            documentList.Add(newDocument);
                         }
                     }
 
@@ -211,7 +211,7 @@ namespace UnionBudget.Views.EconomicSurvey
 
                     docListView.ItemsSource = GetFilterData();
 
-                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWorng, Global.CustomSnackBarType.Error, null, "");
+                    Global.CustomSnackBar.ShowBar(Global.ConstantClass.SomethingWentWrong, Global.CustomSnackBarType.Error, null, "");
                 }
             }
             catch (Exception ex)

@@ -23,22 +23,22 @@ namespace UnionBudget.Views.UnionBudget
         List<SubDocumentModel> subDocumentList;
 
         string FinYear_ID;
-        FullDataModel fullDataMode;
+        FullDataModel fullDataModel;
 
-        public SubDocumentScreen(string docId, string heading, string pTitle, string FinYear_ID,FullDataModel fullDataMode)
+        public SubDocumentScreen(string docId, string heading, string pTitle, string FinYear_ID,FullDataModel fullDataModel)
         {
             InitializeComponent();
             lblHeading.Text = heading;
             this.FinYear_ID = FinYear_ID;
             this.lblTitle.Text = pTitle;
 
-            this.fullDataMode = fullDataMode;
+            this.fullDataModel = fullDataModel;
 
             loaderViewScreen = new LoaderViewScreen();
 
             // The list is filled from the offline data at construction, so the page shows content
             // without a network call.
-            ManageOfflineHeaderData(fullDataMode,docId);
+            ManageOfflineHeaderData(fullDataModel,docId);
         }
 
         protected override void OnAppearing()
@@ -183,7 +183,7 @@ namespace UnionBudget.Views.UnionBudget
         }
 
 
-        void ManageOfflineHeaderData(FullDataModel fullDataMode,string SubHeader_ID)
+        void ManageOfflineHeaderData(FullDataModel fullDataModel,string SubHeader_ID)
         {
             // A fresh list replaces any earlier one, so search only ever filters this heading's
             // documents.
@@ -191,7 +191,7 @@ namespace UnionBudget.Views.UnionBudget
 
             // Only entries whose SubHeader_ID equals the heading's id exactly (an ordinal string
             // match) are kept. The subdocuments collection must be non-null.
-            foreach (var item in fullDataMode.subdocuments)
+            foreach (var item in fullDataModel.subdocuments)
             {
                 if (item.SubHeader_ID == SubHeader_ID)
                 {

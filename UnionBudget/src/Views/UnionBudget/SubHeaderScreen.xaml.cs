@@ -29,14 +29,14 @@ namespace UnionBudget.Views.UnionBudget
         private string DocumentLocation;
         private string FinYear_ID;
         private bool hasBankValue = false;
-        private FullDataModel fullDataMode;
+        private FullDataModel fullDataModel;
 
         /// <summary>
-        /// Built entirely from fullDataMode; the constructor makes no network call. fullDataMode
+        /// Built entirely from fullDataModel; the constructor makes no network call. fullDataModel
         /// and FinYear_ID are handed on to SubDocumentScreen so deeper screens read the same stored
         /// data.
         /// </summary>
-        public SubHeaderScreen(string docId, string heading, string pTitle, string DocumentLocation, string FinYear_ID, FullDataModel fullDataMode)
+        public SubHeaderScreen(string docId, string heading, string pTitle, string DocumentLocation, string FinYear_ID, FullDataModel fullDataModel)
         {
             InitializeComponent();
             loaderViewScreen = new LoaderViewScreen();
@@ -44,7 +44,7 @@ namespace UnionBudget.Views.UnionBudget
             lblHeading.Text = heading;
             this.FinYear_ID = FinYear_ID;
             this.DocumentLocation = DocumentLocation;
-            this.fullDataMode = fullDataMode;
+            this.fullDataModel = fullDataModel;
             // The XAML starts the button hidden, so this is the only place it can become visible.
             if (string.IsNullOrEmpty(DocumentLocation))
             {
@@ -58,7 +58,7 @@ namespace UnionBudget.Views.UnionBudget
             var current = Connectivity.NetworkAccess;
             // Must run after subHeaderList is created, because ManageOfflineHeaderData appends to
             // that list instead of replacing it.
-            ManageOfflineHeaderData(fullDataMode, docId);
+            ManageOfflineHeaderData(fullDataModel, docId);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace UnionBudget.Views.UnionBudget
                 }
                 else
                 {
-                    await Navigation.PushAsync(new SubDocumentScreen(item.SubHeader_ID, item.SubHeader_Name, lblTitle.Text, FinYear_ID, fullDataMode));
+                    await Navigation.PushAsync(new SubDocumentScreen(item.SubHeader_ID, item.SubHeader_Name, lblTitle.Text, FinYear_ID, fullDataModel));
                 }
             }
 
@@ -131,7 +131,7 @@ namespace UnionBudget.Views.UnionBudget
                 }
                 else
                 {
-                    await Navigation.PushAsync(new SubDocumentScreen(item.SubHeader_ID, item.SubHeader_Name, lblTitle.Text, FinYear_ID, fullDataMode));
+                    await Navigation.PushAsync(new SubDocumentScreen(item.SubHeader_ID, item.SubHeader_Name, lblTitle.Text, FinYear_ID, fullDataModel));
                 }
             }
 
@@ -373,14 +373,14 @@ namespace UnionBudget.Views.UnionBudget
         /// <summary>
         /// Uses the same flattening rules as getSubHeaderList, but reads stored data, so no loader
         /// and no connection check are needed. Rows keep the order they have in
-        /// fullDataMode.headers.
+        /// fullDataModel.headers.
         /// </summary>
-        private void ManageOfflineHeaderData(FullDataModel fullDataMode, string DocId)
+        private void ManageOfflineHeaderData(FullDataModel fullDataModel, string DocId)
         {
             var tempDocHeaderList = new List<SubHeaderModel>();
-            // fullDataMode and its headers must not be null; the constructor has no guard for
+            // fullDataModel and its headers must not be null; the constructor has no guard for
             // this.
-            foreach (var item in fullDataMode.headers)
+            foreach (var item in fullDataModel.headers)
             {
                 if (item.Document_ID == DocId)
                 {
@@ -434,7 +434,7 @@ namespace UnionBudget.Views.UnionBudget
         private List<SubDocumentModel> ManageOfflineDocumentData(string SubHeaderId)
         {
             subDocumentList = new List<SubDocumentModel>();
-            foreach (var item in fullDataMode.subdocuments)
+            foreach (var item in fullDataModel.subdocuments)
             {
                 if (item.SubHeader_ID == SubHeaderId)
                 {

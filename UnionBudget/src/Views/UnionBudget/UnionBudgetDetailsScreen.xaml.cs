@@ -92,7 +92,7 @@ namespace UnionBudget.Views.UnionBudget
                     if (PopupNavigation.Instance.PopupStack.Count > 0)
                         await PopupNavigation.Instance.PopAllAsync(true);
 
-                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWorng, CustomSnackBarType.Warning, null, "");
+                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWrong, CustomSnackBarType.Warning, null, "");
                 }
             }
             catch (Exception ex)

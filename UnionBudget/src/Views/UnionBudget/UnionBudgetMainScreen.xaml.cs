@@ -113,7 +113,7 @@ namespace UnionBudget.Views.UnionBudget
                     {
                         await PopupNavigation.Instance.PopAllAsync();
                     }
-                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWorng, CustomSnackBarType.Error, null, "");
+                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWrong, CustomSnackBarType.Error, null, "");
                 }
             }
             catch (Exception ex)
@@ -177,7 +177,7 @@ namespace UnionBudget.Views.UnionBudget
                     {
                         await PopupNavigation.Instance.PopAllAsync();
                     }
-                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWorng, CustomSnackBarType.Warning, null, "");
+                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWrong, CustomSnackBarType.Warning, null, "");
                 }
             }
             catch (Exception ex)
@@ -239,7 +239,7 @@ namespace UnionBudget.Views.UnionBudget
                     }
                     lblNoData.IsVisible = true;
                     budgetHeadingCollectionView.ItemsSource = GetFilterData();
-                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWorng, CustomSnackBarType.Error, null, "");
+                    CustomSnackBar.ShowBar(ConstantClass.SomethingWentWrong, CustomSnackBarType.Error, null, "");
                 }
             }
             catch (Exception ex)
