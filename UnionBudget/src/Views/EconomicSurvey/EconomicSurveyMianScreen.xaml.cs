@@ -172,11 +172,7 @@ namespace UnionBudget.Views.EconomicSurvey
 
                     if (responseModel.documents != null && responseModel.documents.Count > 0)
                     {
-                        var data = new List<Model.MainDocumentModel>();
-
-                        data.AddRange(responseModel.documents);
-
-                        foreach (var item in data)
+                        foreach (var item in responseModel.documents)
                         {
                             var newDocument = new Model.MainDocumentModel();
                             newDocument.Document_ID = item.Document_ID;

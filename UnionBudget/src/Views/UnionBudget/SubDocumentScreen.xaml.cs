@@ -109,11 +109,7 @@ namespace UnionBudget.Views.UnionBudget
                     }
                     if (responseModel.sub_documents != null && responseModel.sub_documents.Count > 0)
                     {
-
-                        var newList = new List<SubDocumentModel>();
-                        newList.AddRange(responseModel.sub_documents);
-
-                        foreach (var item in newList)
+                        foreach (var item in responseModel.sub_documents)
                         {
                             var data = new SubDocumentModel();
 

@@ -55,7 +55,6 @@ namespace UnionBudget.Views.UnionBudget
                 GetFullPdf.IsVisible = true;
             }
             lblTitle.Text = pTitle;
-            var current = Connectivity.NetworkAccess;
             // Must run after subHeaderList is created, because ManageOfflineHeaderData appends to
             // that list instead of replacing it.
             ManageOfflineHeaderData(fullDataModel, docId);
@@ -168,12 +167,10 @@ namespace UnionBudget.Views.UnionBudget
                 {
                     if (response.sub_header != null && response.sub_header.Count > 0)
                     {
-                        var pendingData = new List<SubHeaderModel>();
-                        pendingData.AddRange(response.sub_header);
                         // A header flagged "N" is not shown as a row itself. It is replaced by one
                         // PDF row per sub-document. For example, 2 plain headers plus one "N"
                         // header with 3 sub-documents give 5 rows.
-                        foreach (var item in pendingData)
+                        foreach (var item in response.sub_header)
                         {
                             if (item.SubHeaderName_flag == "N")
                             {
@@ -208,7 +205,7 @@ namespace UnionBudget.Views.UnionBudget
                                 _model.Language = item.Language;
                                 _model.SubDocument_flag = item.SubDocument_flag;
                                 _model.SubHeader_Location = item.SubHeader_Location;
-                                _model.isPdfIconVisible = item.SubDocument_flag == "N" ? true : false;
+                                _model.isPdfIconVisible = item.SubDocument_flag == "N";
                                 _model.Icon = item.SubDocument_flag == "N" ? "pdf" : "arrow_right";
                                 subHeaderList.Add(_model);
                             }
@@ -417,7 +414,7 @@ namespace UnionBudget.Views.UnionBudget
                     _model.Language = item.Language;
                     _model.SubDocument_flag = item.SubDocument_flag;
                     _model.SubHeader_Location = item.SubHeader_Location;
-                    _model.isPdfIconVisible = item.SubDocument_flag == "N" ? true : false;
+                    _model.isPdfIconVisible = item.SubDocument_flag == "N";
                     _model.Icon = item.SubDocument_flag == "N" ? "pdf" : "arrow_right";
                     subHeaderList.Add(_model);
                 }

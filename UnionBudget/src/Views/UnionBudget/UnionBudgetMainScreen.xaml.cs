@@ -409,7 +409,6 @@ namespace UnionBudget.Views.UnionBudget
                     tempList.Add(item);
                 }
             }
-            int i = 0;
             foreach (MainDocumentModel item in tempList)
             {
                 MainDocumentModel newDocument = new MainDocumentModel();
@@ -441,7 +440,6 @@ namespace UnionBudget.Views.UnionBudget
                     newDocument.Icon = "arrow_right";
                 }
                 budgetList.Add(newDocument);
-                i++;
             }
             // A trailing entry with an empty Document_name is always appended after the real
             // documents. The selection handler ignores it: its flags are null, so it fails the PDF
