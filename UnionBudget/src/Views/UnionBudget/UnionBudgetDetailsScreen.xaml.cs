@@ -74,8 +74,8 @@ namespace UnionBudget.Views.UnionBudget
                 if (response != null)
                 {
                     // PopAllAsync throws when no popup is open, so the stack is checked first. The
-                    // loader may already be gone, or was never pushed if the failure came before
-                    // line 64.
+                    // loader may already be gone, or was never pushed if the call failed before the
+                    // push.
                     if (PopupNavigation.Instance.PopupStack.Count > 0)
                         await PopupNavigation.Instance.PopAllAsync(true);
 
